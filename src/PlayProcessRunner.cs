@@ -182,6 +182,7 @@ namespace Radio2MP3Project
 
             _process.Start();
             _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
         }
 
         private void CloseOrKillProcess()

@@ -5,7 +5,7 @@ namespace Radio2MP3Project
     /// <summary>
     /// A collection seeded with one item built from the constructor arguments.
     /// </summary>
-    public class StreamList : ObservableCollection<StreamListInfo>
+    public partial class StreamList : ObservableCollection<StreamListInfo>
     {
 
         public string Category { get; set; }

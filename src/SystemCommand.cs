@@ -30,4 +30,17 @@ namespace Radio2MP3Project
         public string Url { get; private set; }
         public string OutFile { get; private set; }
     }
+
+    /// <summary>
+    /// Url replaces the {url} placeholder in the player's arguments.
+    /// </summary>
+    public class PlayInfo : SystemCommand
+    {
+        public PlayInfo(string path, string args, string url) : base(path, args)
+        {
+            Url = url;
+        }
+
+        public string Url { get; private set; }
+    }
 }
