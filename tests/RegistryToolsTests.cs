@@ -8,7 +8,7 @@ namespace Radio2MP3Project.Tests
         [Fact]
         public void ReadGivesBackWhatWriteStoredUnderAnyLetterCase()
         {
-            RegistryTools reg = new RegistryTools { subKey = "SOFTWARE\\JukeREC.Tests", showError = false };
+            RegistryTools reg = new RegistryTools { subKey = "SOFTWARE\\Radio2MP3Project.Tests", showError = false };
             try
             {
                 Assert.True(reg.Write("FileName", "show"));
