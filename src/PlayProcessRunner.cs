@@ -44,7 +44,8 @@ namespace Radio2MP3Project
         public PlayProcessRunner()
         {
             _worker.DoWork += RunProcess;
-            _worker.ProgressChanged += (sender, e) => { OutputReceived((string)e.UserState); };
+            // A start count arrives as an int, an output line as a string.
+            _worker.ProgressChanged += (sender, e) => { if (e.UserState is int) ProcessStarted((int)e.UserState); else OutputReceived((string)e.UserState); };
             _worker.RunWorkerCompleted += (sender, e) =>
                                               {
                                                   if (e.Error == null)
@@ -81,7 +82,7 @@ namespace Radio2MP3Project
         {
             StartMonitoredProcess();
             // Always 0 here. Keep-alive mode passes 0, 1, 2 and so on for each restart.
-            ProcessStarted(0);
+            _worker.ReportProgress(0, 0);
             _processWillNotLaunchAgain.Set();
             _process.WaitForExit();
             MonitoredProcessEnded();
@@ -94,7 +95,7 @@ namespace Radio2MP3Project
             while (!_worker.CancellationPending)
             {
                 StartMonitoredProcess();
-                ProcessStarted(_startCount++);
+                _worker.ReportProgress(0, _startCount++);
                 _processWillNotLaunchAgain.Set();
                 _process.WaitForExit();
                 // Reset before the loop check, so a stop requested now waits for the next start
@@ -161,6 +162,8 @@ namespace Radio2MP3Project
                 throw new ArgumentException("No path specified for process");
             }
 
+            // The previous process of a keep-alive loop is released before it is replaced.
+            if (_process != null) _process.Close();
             _process = new Process
             {
                 EnableRaisingEvents = true,

@@ -46,7 +46,8 @@ namespace Radio2MP3Project
         public ProcessRunner()
         {
             _worker.DoWork += RunProcess;
-            _worker.ProgressChanged += (sender, e) => { OutputReceived((string)e.UserState); };
+            // A start count arrives as an int, an output line as a string.
+            _worker.ProgressChanged += (sender, e) => { if (e.UserState is int) ProcessStarted((int)e.UserState); else OutputReceived((string)e.UserState); };
             _worker.RunWorkerCompleted += (sender, e) =>
                                               {
                                                   if (e.Error == null)
@@ -85,7 +86,7 @@ namespace Radio2MP3Project
         {
             StartMonitoredProcess();
             // Always 0 in this mode. The keep-alive loop counts 0, 1, 2 and so on per restart.
-            ProcessStarted(0);
+            _worker.ReportProgress(0, 0);
             _processWillNotLaunchAgain.Set();
             _process.WaitForExit();
             MonitoredProcessEnded();
@@ -98,7 +99,7 @@ namespace Radio2MP3Project
             while (!_worker.CancellationPending)
             {
                 StartMonitoredProcess();
-                ProcessStarted(_startCount++);
+                _worker.ReportProgress(0, _startCount++);
                 _processWillNotLaunchAgain.Set();
                 _process.WaitForExit();
                 // Reset before the loop check, so a pending StopProcess waits for the next start
@@ -168,6 +169,8 @@ namespace Radio2MP3Project
                 throw new ArgumentException("No path specified for process");
             }
 
+            // The previous process of a keep-alive loop is released before it is replaced.
+            if (_process != null) _process.Close();
             _process = new Process
             {
                 EnableRaisingEvents = true,

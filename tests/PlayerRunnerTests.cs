@@ -15,6 +15,8 @@ namespace Radio2MP3Project.Tests
                 PlayerRunner runner = new PlayerRunner();
                 ManualResetEventSlim playing = new ManualResetEventSlim();
                 ManualResetEventSlim completed = new ManualResetEventSlim();
+                SynchronizationContext startedIn = null;
+                runner.ProcessStarted += count => startedIn = SynchronizationContext.Current;
                 runner.OutputReceived += line => { if (line == "Playing " + url + ".") playing.Set(); };
                 runner.ProcessCompleted += () => completed.Set();
                 SynchronizationContext.SetSynchronizationContext(new InlineContext());
@@ -25,6 +27,8 @@ namespace Radio2MP3Project.Tests
                 Assert.True(playing.Wait(5000));
                 runner.StopProcess();
                 Assert.True(completed.Wait(5000));
+                // ProcessStarted reaches the caller through its context, as the other events do.
+                Assert.IsType<InlineContext>(startedIn);
                 // The served audio lasts ten seconds.
                 Assert.True(clock.ElapsedMilliseconds < 10000);
             }

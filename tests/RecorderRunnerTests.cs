@@ -57,7 +57,8 @@ namespace Radio2MP3Project.Tests
         public void TimedRecordingRestartsIntoNewFilesUntilStopped()
         {
             _runner.KeepProcessAlive = true;
-            _runner.ProcessStarted += count => { if (count == 2) _runner.StopProcess(); };
+            List<SynchronizationContext> startedIn = new List<SynchronizationContext>();
+            _runner.ProcessStarted += count => { startedIn.Add(SynchronizationContext.Current); if (count == 2) _runner.StopProcess(); };
 
             Run(new RecordInfo("mplayer", DEFAULT_ARGS, _server.Url("/station"), Path.Combine(_dir, "show.mp3")));
 
@@ -67,6 +68,21 @@ namespace Radio2MP3Project.Tests
             // The first two runs ended by themselves, with the whole stream written.
             Assert.Equal(_server.Body, File.ReadAllBytes(_result[0]));
             Assert.Equal(_server.Body, File.ReadAllBytes(_result[1]));
+            // Each start reaches the caller through its context, as the other events do.
+            Assert.All(startedIn, context => Assert.IsType<InlineContext>(context));
+        }
+
+        [Fact]
+        public void TheRecorderArgumentsGivenReachMPlayer()
+        {
+            ManualResetEventSlim cacheSet = new ManualResetEventSlim();
+            _runner.OutputReceived += line => { if (line == "Cache size set to 1024 KBytes") cacheSet.Set(); };
+
+            Run(new RecordInfo("mplayer", "{url}-cache 1024 -dumpstream -dumpfile {out}", _server.Url("/station"), Path.Combine(_dir, "media")));
+
+            Assert.True(_completed.Wait(30000));
+            Assert.True(cacheSet.Wait(10000));
+            Assert.Equal(_server.Body, File.ReadAllBytes(Assert.Single(_result)));
         }
 
         [Fact]
