@@ -31,8 +31,8 @@ namespace Radio2MP3Project
 
         protected override List<string> ProduceResult(int exitCode)
         {
-            // Returns the live list, not a copy. The next run clears it.
-            return _recordedFileNames;
+            // Returns a copy, so the next run's clear leaves this result whole.
+            return new List<string>(_recordedFileNames);
         }
 
         /// <summary>
@@ -55,10 +55,6 @@ namespace Radio2MP3Project
                                                 Path.GetExtension(fileName));
             string newFileName = Path.Combine(Path.GetDirectoryName(fileName), ttsdt);
 
-            // Raised before the ".mp3" check, so subscribers may see the name without that
-            // extension.
-            FileNameStamped(newFileName);
-
             // The stamp keeps the name longer than four characters, so Substring stays in range.
             // The check is case-sensitive, so ".MP3" also gets ".mp3" appended.
             if (newFileName.Substring(newFileName.Length - 4) != ".mp3")
@@ -66,6 +62,9 @@ namespace Radio2MP3Project
                 //add the file extension to newFileName
                 newFileName = newFileName + ".mp3";
             }
+
+            // Raised after the ".mp3" check, so subscribers see the name that is recorded.
+            FileNameStamped(newFileName);
 
             return newFileName;
 
@@ -78,7 +77,8 @@ namespace Radio2MP3Project
         public static string GenerateRecorderArgs( string args, string outFileName, string url)
         {
 
-            args = url + " -cache 2048 -dumpstream -dumpfile " + Quote(outFileName);
+            // The template's {url} is followed by a space, since "{url}-cache" has none.
+            args = args.Replace("{url}", url + " ").Replace("{out}", Quote(outFileName));
 
             return args;
         }
