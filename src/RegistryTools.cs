@@ -28,9 +28,11 @@ namespace Radio2MP3Project
 
                 RegistryKey rk = baseRegistryKey;
                 // Opens the subkey for writing, creating it if it does not exist.
-                RegistryKey sk1 = rk.CreateSubKey(subKey);
-                // Names are upper-cased here and in Read, so the two stay paired.
-                sk1.SetValue(KeyName.ToUpper(), Value);
+                using (RegistryKey sk1 = rk.CreateSubKey(subKey))
+                {
+                    // Names are upper-cased here and in Read, so the two stay paired.
+                    sk1.SetValue(KeyName.ToUpper(), Value);
+                }
 
                 return true;
             }
@@ -74,6 +76,10 @@ namespace Radio2MP3Project
                     // A read error gives null, the same as a missing key or value.
                     ShowErrorMessage(e, "Reading registry " + KeyName.ToUpper());
                     return null;
+                }
+                finally
+                {
+                    sk1.Close();
                 }
             }
         }
