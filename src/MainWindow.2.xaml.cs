@@ -406,7 +406,7 @@ namespace Radio2MP3Project
         {
             try
             {
-                // StreamWriter overwrites the whole file. Errors are only written to the console.
+                // StreamWriter overwrites the whole file. Errors are shown in a message box.
                 TextWriter tw = new StreamWriter(reg.GetMyAppData() + "\\" + name);
                 tw.Write("");
                 foreach (string line in data)
@@ -417,7 +417,7 @@ namespace Radio2MP3Project
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, "Save Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -425,9 +425,13 @@ namespace Radio2MP3Project
         {
             mydataUrl = ReadFile("streamlist.txt");
             mydataName = ReadFile("streamname.txt");
+            // A partial save can leave the files of unequal length. Lines past the shorter file
+            // are dropped, so the parallel lists keep one length.
+            int count = Math.Min(mydataUrl.Count, mydataName.Count);
+            mydataUrl.RemoveRange(count, mydataUrl.Count - count);
+            mydataName.RemoveRange(count, mydataName.Count - count);
 
-            // Pairs lines by index over the URL count. If streamname.txt has fewer lines,
-            // ElementAt throws.
+            // Pairs lines by index.
             for (int i = 0; i < mydataUrl.Count; i++)
             {
                 mydata.Add(new StreamList(mydataName.ElementAt(i), mydataUrl.ElementAt(i)));

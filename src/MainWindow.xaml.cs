@@ -109,6 +109,10 @@ namespace Radio2MP3Project
         /// </summary>
         string outputLogo = string.Empty;
         string outputLogoRecord = string.Empty;
+        /// <summary>
+        /// The tray icon, disposed in Window_Closed so that it leaves the tray with the program.
+        /// </summary>
+        private System.Windows.Forms.NotifyIcon ni;
         #endregion
 
         // Constructor
@@ -177,7 +181,7 @@ namespace Radio2MP3Project
             ReadHelp(reg.GetMyAppData()+"\\help.rtf",richTextHelp);
 
             //notifyicon
-            System.Windows.Forms.NotifyIcon ni = new System.Windows.Forms.NotifyIcon();
+            ni = new System.Windows.Forms.NotifyIcon();
             // NotifyIcon is a Windows Forms type and needs a System.Drawing.Icon, so the icon is
             // loaded from the packed WPF resource stream.
             System.IO.Stream iconStream = Application.GetResourceStream(new Uri("pack://application:,,,/JukeREC;component/Images/main.ico")).Stream;
@@ -343,7 +347,17 @@ namespace Radio2MP3Project
         {
             //check update
             WebClient wc = new WebClient();
-            string versionOnline = wc.DownloadString(GlobalClass.getVersionLink);
+            string versionOnline;
+            try
+            {
+                versionOnline = wc.DownloadString(GlobalClass.getVersionLink);
+            }
+            catch (WebException)
+            {
+                // No check took place, so LastUpdate is left for the next start to try again.
+                MessageBox.Show("Cannot check for updates! Please try again!", "Check Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             // Versions are compared as plain strings, and any online value that sorts after
             // AppVersion is treated as newer.
             if (versionOnline.CompareTo(GlobalClass.AppVersion) > 0)
@@ -447,7 +461,7 @@ namespace Radio2MP3Project
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message);
+                MessageBox.Show(e.Message, "Save Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -611,6 +625,9 @@ namespace Radio2MP3Project
             // combo for that category.
             comboCategory.SelectedIndex = 0;
 
+            // Emptied first, so the loop below does not add the handler's stations a second time.
+            comboStreamList.Items.Clear();
+            mydataTempUrl.Clear();
             for (int i = 0; i < mydataName.Count; i++)
             {
                 if (mydataCategory.ElementAt(i) == _categorylist[comboCategory.SelectedIndex])
@@ -636,10 +653,15 @@ namespace Radio2MP3Project
         {
             //load streamlist files
             mydataUrl = ReadFile("streamlist.txt");
-            // The three files are read as parallel lists. The loop below runs over the URL count,
-            // so the name and category files need at least that many lines.
+            // The three files are read as parallel lists, paired line by line.
             mydataName = ReadFile("streamname.txt");
             mydataCategory = ReadFile("streamgen.txt");
+            // A partial save can leave the files of unequal length. Lines past the shortest file
+            // are dropped, so the parallel lists keep one length.
+            int count = new[] { mydataUrl.Count, mydataName.Count, mydataCategory.Count }.Min();
+            mydataUrl.RemoveRange(count, mydataUrl.Count - count);
+            mydataName.RemoveRange(count, mydataName.Count - count);
+            mydataCategory.RemoveRange(count, mydataCategory.Count - count);
 
             //merge file to listview
             for (int i = 0; i < mydataUrl.Count; i++)
@@ -978,6 +1000,7 @@ namespace Radio2MP3Project
             SaveFile(mydataUrl, "streamlist.txt");
             SaveFile(mydataName, "streamname.txt");
             SaveFile(mydataCategory, "streamgen.txt");
+            ni.Dispose();
 
             if (_playRunner.Running)
             {
@@ -1127,7 +1150,7 @@ namespace Radio2MP3Project
             catch (Exception)
             {
                 // Fallback when the default handler for the link cannot be started.
-                Process.Start(new ProcessStartInfo("iexplorer", "http://www.streamrecorder.example"));
+                Process.Start(new ProcessStartInfo("iexplore", "http://www.streamrecorder.example"));
             }
         }
 
