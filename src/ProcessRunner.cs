@@ -25,7 +25,7 @@ namespace Radio2MP3Project
         private TprocInfo _procInfo;
         private int _startCount;
 
-        private TResult _result { get; set; }
+        private TResult _result;
         public bool KeepProcessAlive { get; set; }
 
 

@@ -47,13 +47,13 @@ namespace Radio2MP3Project
             // Example: rec.mp3 at 9:05:07.042 gives rec-YYYY.MM.DD-9.05.07.042.mp3. The hour is
             // not padded, while minutes, seconds and milliseconds are.
             DateTime dt = System.DateTime.Now;
-            string ttsdt = System.String.Format("{0}-{1}.{2}.{3}-{4}.{5}.{6}.{7}{8}",
+            string stampedName = System.String.Format("{0}-{1}.{2}.{3}-{4}.{5}.{6}.{7}{8}",
                                                 Path.GetFileNameWithoutExtension(fileName), dt.Year,
                                                 dt.Month.ToString("00"), dt.Day.ToString("00"),
                                                 dt.Hour, dt.Minute.ToString("00"),
                                                 dt.Second.ToString("00"), dt.Millisecond.ToString("000"),
                                                 Path.GetExtension(fileName));
-            string newFileName = Path.Combine(Path.GetDirectoryName(fileName), ttsdt);
+            string newFileName = Path.Combine(Path.GetDirectoryName(fileName), stampedName);
 
             // The stamp keeps the name longer than four characters, so Substring stays in range.
             // The check is case-sensitive, so ".MP3" also gets ".mp3" appended.
@@ -78,9 +78,7 @@ namespace Radio2MP3Project
         {
 
             // The template's {url} is followed by a space, since "{url}-cache" has none.
-            args = args.Replace("{url}", url + " ").Replace("{out}", Quote(outFileName));
-
-            return args;
+            return args.Replace("{url}", url + " ").Replace("{out}", Quote(outFileName));
         }
     }
 }
