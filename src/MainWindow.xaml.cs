@@ -129,7 +129,7 @@ namespace Radio2MP3Project
                 // contains spaces.
                 string arg = "\"JukeREC\" "
                 + "\"" + "1" + "\" "
-                + "\"" + "3.5.0" + "\" "
+                + "\"" + GlobalClass.AppVersion + "\" "
                 + "\"" + "streamrecorder.example" + "\" "
                 + "\"" + "false" + "\" ";
                 proc.StartInfo.Arguments = arg;
@@ -512,21 +512,17 @@ namespace Radio2MP3Project
         private RecordInfo GetRecordInfo()
         {
 
-            string path = default_path;
-            string cmdline = default_args;
             // An empty file name falls back to "media". For example, "C:\Rec" + "show" gives
             // "C:\Rec\show", and no extension is added here.
             string output = Path.Combine(textBoxDir.Text, textBoxName.Text.Length > 0 ? textBoxName.Text : "media");
 
             // The selected combo index is used as the index into mydataTempUrl, which is why the
             // two must be rebuilt together.
-            return new RecordInfo(path, cmdline, mydataTempUrl.ElementAt(comboStreamList.SelectedIndex), output);
+            return new RecordInfo(default_path, default_args, mydataTempUrl.ElementAt(comboStreamList.SelectedIndex), output);
         }
         private PlayInfo GetPlayInfo()
         {
-            string path = default_path;
-            string cmdline = default_args_play;
-            return new PlayInfo(path, cmdline, mydataTempUrl.ElementAt(comboStreamList.SelectedIndex));
+            return new PlayInfo(default_path, default_args_play, mydataTempUrl.ElementAt(comboStreamList.SelectedIndex));
         }
 
         /// <summary>
@@ -556,10 +552,9 @@ namespace Radio2MP3Project
         {
             //load setting
             //save path
-            string path=string.Empty;
             // With no saved path, the folder from reg.GetMyDocs() is used, and it is created if
             // missing.
-            path = reg.Read("Path") != null ? reg.Read("Path").ToString() : reg.GetMyDocs();
+            string path = reg.Read("Path") != null ? reg.Read("Path").ToString() : reg.GetMyDocs();
             textBoxDir.Text = path;
             try
             {
@@ -798,10 +793,8 @@ namespace Radio2MP3Project
         private void btnClearLogo_Click(object sender, RoutedEventArgs e)
         {
             //clear log
-            FlowDocument mcFlowDoc20 = new FlowDocument();
-            FlowDocument mcFlowDoc21 = new FlowDocument();
-            richTextBoxLogo.Document = mcFlowDoc20;
-            richTextBoxLogoRecord.Document = mcFlowDoc21;
+            richTextBoxLogo.Document = new FlowDocument();
+            richTextBoxLogoRecord.Document = new FlowDocument();
         }
 
         // edit stream
